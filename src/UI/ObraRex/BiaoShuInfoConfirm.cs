@@ -17,16 +17,15 @@ namespace TorveRex.UI.ObraRex
     public class BiaoShuInfoConfirm : TorveRex.UI.GenBiaoShu.BiaoShuInfoConfirm
     {
         /// <summary>
-        /// Maps a displayed label to the attribute read from the tender letter. The three listed
-        /// template codes match the first branch, so they only ever get the bidder name. This also
-        /// holds for ZZSJSGZBWJ, which makes its five-field case in the nested branch unreachable.
+        /// Maps a displayed label to the attribute read from the tender letter. The two listed
+        /// template codes match the first branch, so they only ever get the bidder name. ZZSJSGZBWJ
+        /// gets the five fields of the nested branch when XMType and BiaoDuanType are both 1.
         /// </summary>
         protected override Dictionary<string, string> GetDictionary()
         {
             var xljDic = new Dictionary<string, string>();
             if (TBContext.ProjectFileInfo.CurrentProject.UseZBTempCode == "ZZSSGJLZBWJ" ||
-               TBContext.ProjectFileInfo.CurrentProject.UseZBTempCode == "ZZKCSJZBWJ" ||
-               TBContext.ProjectFileInfo.CurrentProject.UseZBTempCode == "ZZSJSGZBWJ")
+               TBContext.ProjectFileInfo.CurrentProject.UseZBTempCode == "ZZKCSJZBWJ")
             {
                 xljDic.Add("投标人名称", "sys_TBDW");
             }
