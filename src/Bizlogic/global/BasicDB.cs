@@ -23,12 +23,17 @@ namespace TorveRex.Bizlogic.global
 
         public string Bid_CAType
         {
-            get { return ExecuteDataView("select Value from Setting where Name='Bid_CAType'")[0][0].ToString(); }
+            get { return GetSetting("Bid_CAType"); }
         }
 
         public string Bid_KeyType
         {
-            get { return ExecuteDataView("select Value from Setting where Name='Bid_KeyType'")[0][0].ToString(); }
+            get { return GetSetting("Bid_KeyType"); }
+        }
+
+        private string GetSetting(string name)
+        {
+            return ExecuteDataView("select Value from Setting where Name=@p0", name)[0][0].ToString();
         }
     }
 }
