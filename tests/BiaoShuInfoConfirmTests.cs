@@ -98,6 +98,14 @@ namespace TorveRex.Tests
         }
 
         [Fact]
+        public void PathMissingFromTheEconomicFileGivesAnEmptyValue()
+        {
+            var ctx = Project("ZZSGZBWJ");
+            ctx.ProjectFileInfo.ExecuteNonQuery("update TBFileForm set BinFile=@p0 where FileType='330'", Encoding.UTF8.GetBytes("<JingJiBiao/>"));
+            Assert.Equal("投标人名称=株洲建工集团;投标总价=;工期=180日历天;质量承诺=", Values(Show(ctx).KBYLB));
+        }
+
+        [Fact]
         public void LoadStopsWithoutLetterOrEconomicFile()
         {
             BiaoShuInfoConfirm form = null;

@@ -60,11 +60,11 @@ namespace TorveRex.Tests
         [Fact]
         public void ListedFilesHiddenDeletionsAndCatalogRule()
         {
-            var form = Show(Tb("01", "仅列出", 2, "") + Tb("05", "类型23", 23, "x") + Tb("0501", "类型24", 24, "y1") + Tb("06", "目录", -1, "m")
+            var form = Show(Tb("01", "仅列出", 2, "") + Tb("03", "有正文", 2, "b") + Tb("05", "类型23", 23, "x") + Tb("0501", "类型24", 24, "y1") + Tb("06", "目录", -1, "m")
                 + Tb("07", "商务", 12, "r") + Tb("08", "其他", 18, "q") + Tb("09", "类型10", 10, "t") + Tb("10", "类型11", 11, "e"),
-                "<ZBFile BiaoDuanBM='BD002'><BiaoDuan>" + Explanation + Tb("01", "仅列出", 2, "") + Tb("02", "新列出", 2, "")
+                "<ZBFile BiaoDuanBM='BD002'><BiaoDuan>" + Explanation + Tb("01", "仅列出", 2, "") + Tb("02", "新列出", 2, "") + Tb("03", "有正文", 2, "")
                 + Tb("05", "类型23", 23, "x") + Tb("0501", "类型24", 24, "y2") + Tb("10", "类型11", 11, "") + "</BiaoDuan></ZBFile>");
-            Assert.Equal("仅列出=不变;新列出=新增;类型23=修改;类型24=修改;类型11=修改", Changes(form));
+            Assert.Equal("仅列出=不变;新列出=新增;有正文=不变;类型23=修改;类型24=修改;类型11=修改", Changes(form));
         }
 
         [Fact]

@@ -160,7 +160,7 @@ namespace TorveRex.UI.ObraRex
                             if (!String.IsNullOrEmpty(WBFilePath))
                             {
                                 TBContext.CopyTempCtyle();
-                                browser = new WebBrowser();
+                                browser = webBrowser1;
                                 webBrowser1.Url = new Uri(WBFilePath);
 
                                 // Waits for the page to finish loading, pumping messages so it can
@@ -211,7 +211,12 @@ namespace TorveRex.UI.ObraRex
                     }
                     var xmlNode = xmlDoc.SelectSingleNode(AtrrPath);
 
-                    if (String.IsNullOrEmpty(Attribute))
+                    if (xmlNode == null)
+                    {
+                        // A path that the file lacks leaves the value empty.
+                        Value = "";
+                    }
+                    else if (String.IsNullOrEmpty(Attribute))
                     {
                         // An empty Attribute takes the node text. Otherwise it takes the named
                         // attribute, which is "" when that attribute is absent.

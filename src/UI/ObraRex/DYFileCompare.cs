@@ -90,13 +90,15 @@ namespace TorveRex.UI.ObraRex
                     + dr2["DisplayType"] + "' and FileCataLog='" + dr2["FileCataLog"].ToString().Replace("'", "''") + "'";
                 byte[] drData = dr2["BinFile"] as byte[];
                 // For types other than 11, an empty body means the file is only listed. It counts
-                // as unchanged when the original has it and as added when it does not.
+                // as unchanged when the original has it, whose row is then deleted as below, and
+                // as added when it does not.
                 if (dr2["DisplayType"].ToString() != "11")
                 {
                     if (drData == null || drData.Length == 0)
                     {
                         if (dvPbzbInfo.Count > 0)
                         {
+                            dvPbzbInfo[0].Delete();
                             base.AddValueToDT(this.tbfilelst, new object[]
                             {
                                 dr2["FileCatalog"],
