@@ -31,10 +31,7 @@ namespace TorveRex.UI.ObraRex
             {
                 // The package may cover several sections joined by '★'. MultIndex picks the one
                 // whose code matches the current project.
-                string[] BiaoDuanBMS = this.dyFileInfo.BiaoDuanBM.Split(new char[]
-                {
-                    '★'
-                });
+                string[] BiaoDuanBMS = this.dyFileInfo.BiaoDuanBM.Split('★');
                 for (int i = 0; i < BiaoDuanBMS.Length; i++)
                 {
                     if (BiaoDuanBMS[i] == this.TBContext.ProjectFileInfo.CurrentProject.GCBH)
@@ -99,24 +96,20 @@ namespace TorveRex.UI.ObraRex
                         if (dvPbzbInfo.Count > 0)
                         {
                             dvPbzbInfo[0].Delete();
-                            base.AddValueToDT(this.tbfilelst, new object[]
-                            {
+                            base.AddValueToDT(this.tbfilelst,
                                 dr2["FileCatalog"],
                                 dr2["RealName"],
                                 dr2["DisplayType"],
                                 "不变",
-                                false
-                            });
+                                false);
                             continue;
                         }
-                        base.AddValueToDT(this.tbfilelst, new object[]
-                        {
+                        base.AddValueToDT(this.tbfilelst,
                             dr2["FileCatalog"],
                             dr2["RealName"],
                             dr2["DisplayType"],
                             "新增",
-                            true
-                        });
+                            true);
                         continue;
                     }
                 }
@@ -128,37 +121,31 @@ namespace TorveRex.UI.ObraRex
                     dvPbzbInfo[0].Delete();
                     if (ComFunction.ComparyBinFile(pbzbdata, drData))
                     {
-                        base.AddValueToDT(this.tbfilelst, new object[]
-                        {
+                        base.AddValueToDT(this.tbfilelst,
                             dr2["FileCatalog"],
                             dr2["RealName"],
                             dr2["DisplayType"],
                             "不变",
-                            false
-                        });
+                            false);
                     }
                     else
                     {
-                        base.AddValueToDT(this.tbfilelst, new object[]
-                        {
+                        base.AddValueToDT(this.tbfilelst,
                             dr2["FileCatalog"],
                             dr2["RealName"],
                             dr2["DisplayType"],
                             "修改",
-                            true
-                        });
+                            true);
                     }
                 }
                 else
                 {
-                    base.AddValueToDT(this.tbfilelst, new object[]
-                    {
+                    base.AddValueToDT(this.tbfilelst,
                         dr2["FileCatalog"],
                         dr2["RealName"],
                         dr2["DisplayType"],
                         "新增",
-                        true
-                    });
+                        true);
                 }
             }
             // Whatever original rows are left were not matched. Types -1, 12 and 18 are never
@@ -172,38 +159,26 @@ namespace TorveRex.UI.ObraRex
                 // type 10 pass below handles them.
                 if (pbzbdata2 == null || pbzbdata2.Length == 0)
                 {
-                    dvDYInfo.RowFilter = string.Concat(new object[]
-                    {
-                        "RealName='",
-                        pbzbdispinfo["RealName"].ToString().Replace("'", "''"),
-                        "' and DisplayType='",
-                        pbzbdispinfo["DisplayType"],
-                        "' and FileCataLog='",
-                        pbzbdispinfo["FileCataLog"].ToString().Replace("'", "''"),
-                        "'"
-                    });
+                    dvDYInfo.RowFilter = "RealName='" + pbzbdispinfo["RealName"].ToString().Replace("'", "''") + "' and DisplayType='"
+                        + pbzbdispinfo["DisplayType"] + "' and FileCataLog='" + pbzbdispinfo["FileCataLog"].ToString().Replace("'", "''") + "'";
                     if (dvDYInfo.Count == 0)
                     {
-                        base.AddValueToDT(this.tbfilelst, new object[]
-                        {
+                        base.AddValueToDT(this.tbfilelst,
                             pbzbdispinfo["FileCatalog"],
                             pbzbdispinfo["RealName"],
                             pbzbdispinfo["DisplayType"],
                             "删除",
-                            true
-                        });
+                            true);
                     }
                 }
-                else if (!(pbzbdispinfo["DisplayType"].ToString() == "10"))
+                else if (pbzbdispinfo["DisplayType"].ToString() != "10")
                 {
-                    base.AddValueToDT(this.tbfilelst, new object[]
-                    {
+                    base.AddValueToDT(this.tbfilelst,
                         pbzbdispinfo["FileCatalog"],
                         pbzbdispinfo["RealName"],
                         pbzbdispinfo["DisplayType"],
                         "删除",
-                        true
-                    });
+                        true);
                 }
             }
             // Files of these types that are byte-identical may still differ in their SMJ
@@ -211,7 +186,7 @@ namespace TorveRex.UI.ObraRex
             dr = this.tbfilelst.Select("DisplayType in (23,5,6,7,14)");
             foreach (DataRow dr3 in dr)
             {
-                if (!(dr3["ChangeDesc"].ToString() != "不变"))
+                if (dr3["ChangeDesc"].ToString() == "不变")
                 {
                     string strpbzb = ComFunction.GetSMJFilePath(TBContext.TemplateTmpPath + "ZB\\SMJ.xml", TBContext.ProjectFileInfo.PbzbPath,dr3["FileCatalog"].ToString());
                     string strdy = ComFunction.GetSMJFilePath(this.dyFileInfo.TmpPath + "\\ZB\\SMJ.xml", this.dyFileInfo.TmpPath + "\\ZB\\PBZB.xml",dr3["FileCatalog"].ToString());
@@ -422,7 +397,7 @@ namespace TorveRex.UI.ObraRex
             for (index = 0; index < this.dataGridView1.Rows.Count; index++)
             {
                 string changeDesc = ((DataRowView)this.dataGridView1.Rows[index].DataBoundItem)["ChangeDesc"].ToString();
-                if (!(changeDesc == "不变"))
+                if (changeDesc != "不变")
                 {
                     this.dataGridView1.Rows[index].DefaultCellStyle.ForeColor = Color.Red;
                 }
