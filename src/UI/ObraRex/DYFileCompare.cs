@@ -283,9 +283,9 @@ namespace TorveRex.UI.ObraRex
             PbzbInfo.SpearetePBZB(TBContext.ProjectFileInfo.PbzbPath);
             string strpbzb_ecomain = TBContext.TemplateTmpPath + @"ZB\EcoMain.xml";
 
-            var pbzbmd51 = TorveRex.Bizlogic.Common.FileOpi.HashFile(strpbzb_ecomain);
-            var pbzbmd52 = TorveRex.Bizlogic.Common.FileOpi.HashFile(EcoMainFile);
-            if (pbzbmd51 != pbzbmd52)
+            var pbzbmd5_ecomain = TorveRex.Bizlogic.Common.FileOpi.HashFile(strpbzb_ecomain);
+            var dymd5_ecomain = TorveRex.Bizlogic.Common.FileOpi.HashFile(EcoMainFile);
+            if (pbzbmd5_ecomain != dymd5_ecomain)
             {
                 DataRow[] ddrRz = tbfilelst.Select("DisplayType in (12,3)");
                 foreach (DataRow ddrLLL in ddrRz)
@@ -305,20 +305,20 @@ namespace TorveRex.UI.ObraRex
             string HWQDFile = ComFunction.GetHWQDFilePath(dyFileInfo.TmpPath + @"\ZB\HWQD.xml", dyFileInfo.TmpPath + @"\ZB\PBZB.xml");
             //取出文件信息
             string strpbzb_hwqd = ComFunction.GetHWQDFilePath(TBContext.TemplateTmpPath + @"ZB\HWQD.xml", TBContext.ProjectFileInfo.PbzbPath);
-            var pbzbmd31 = "";
-            var pbzbmd32 = "";
+            var pbzbmd5_hwqd = "";
+            var dymd5_hwqd = "";
             // "NoNode" means the file is absent, so its hash stays "". A file on one side only
             // therefore counts as a difference.
             if (strpbzb_hwqd != "NoNode")
             {
-                pbzbmd31 = TorveRex.Bizlogic.Common.FileOpi.HashFile(strpbzb_hwqd);
+                pbzbmd5_hwqd = TorveRex.Bizlogic.Common.FileOpi.HashFile(strpbzb_hwqd);
             }
             if (HWQDFile != "NoNode")
             {
-                pbzbmd32 = TorveRex.Bizlogic.Common.FileOpi.HashFile(HWQDFile);
+                dymd5_hwqd = TorveRex.Bizlogic.Common.FileOpi.HashFile(HWQDFile);
             }
 
-            if (pbzbmd31 != pbzbmd32)
+            if (pbzbmd5_hwqd != dymd5_hwqd)
             {
                 DataRow[] ddrRz = tbfilelst.Select("DisplayType in (4)");
                 foreach (DataRow ddrLLL in ddrRz)
@@ -335,18 +335,18 @@ namespace TorveRex.UI.ObraRex
 
             string KBInfoFilePath = ComFunction.GetKBInfoFilePath(dyFileInfo.TmpPath + @"\ZB\kbylb.xml", dyFileInfo.TmpPath + @"\ZB\PBZB.xml");
             string strpbzb_kbInfo = ComFunction.GetKBInfoFilePath(TBContext.TemplateTmpPath + @"ZB\kbylb.xml", TBContext.ProjectFileInfo.PbzbPath);
-            var pbzbmd33 = "";
-            var pbzbmd34 = "";
+            var pbzbmd5_kbInfo = "";
+            var dymd5_kbInfo = "";
             if (strpbzb_kbInfo != "NoNode")
             {
-                pbzbmd33 = TorveRex.Bizlogic.Common.FileOpi.HashFile(strpbzb_kbInfo);
+                pbzbmd5_kbInfo = TorveRex.Bizlogic.Common.FileOpi.HashFile(strpbzb_kbInfo);
             }
             if (KBInfoFilePath != "NoNode")
             {
-                pbzbmd34 = TorveRex.Bizlogic.Common.FileOpi.HashFile(KBInfoFilePath);
+                dymd5_kbInfo = TorveRex.Bizlogic.Common.FileOpi.HashFile(KBInfoFilePath);
             }
 
-            if (pbzbmd33 != pbzbmd34)
+            if (pbzbmd5_kbInfo != dymd5_kbInfo)
             {
                 // A difference in kbylb marks every type 9 and 19 row as changed, including rows
                 // marked added or deleted.
@@ -361,20 +361,20 @@ namespace TorveRex.UI.ObraRex
             #endregion
 
             #region 覆盖技术标封面
-            string TechPFDPath = ComFunction.GetTechFilePath(dyFileInfo.TmpPath + @"\ZB\techPFD.xml", dyFileInfo.TmpPath + @"\ZB\PBZB.xml");
-            string strpbzb_techPFD = ComFunction.GetTechFilePath(TBContext.TemplateTmpPath + @"ZB\techPDF.xml", TBContext.ProjectFileInfo.PbzbPath);
-            var pbzbmd35 = "";
-            var pbzbmd36 = "";
-            if (strpbzb_techPFD != "NoNode")
+            string TechPDFPath = ComFunction.GetTechFilePath(dyFileInfo.TmpPath + @"\ZB\techPDF.xml", dyFileInfo.TmpPath + @"\ZB\PBZB.xml");
+            string strpbzb_techPDF = ComFunction.GetTechFilePath(TBContext.TemplateTmpPath + @"ZB\techPDF.xml", TBContext.ProjectFileInfo.PbzbPath);
+            var pbzbmd5_techPDF = "";
+            var dymd5_techPDF = "";
+            if (strpbzb_techPDF != "NoNode")
             {
-                pbzbmd35 = TorveRex.Bizlogic.Common.FileOpi.HashFile(strpbzb_techPFD);
+                pbzbmd5_techPDF = TorveRex.Bizlogic.Common.FileOpi.HashFile(strpbzb_techPDF);
             }
-            if (TechPFDPath != "NoNode")
+            if (TechPDFPath != "NoNode")
             {
-                pbzbmd36 = TorveRex.Bizlogic.Common.FileOpi.HashFile(TechPFDPath);
+                dymd5_techPDF = TorveRex.Bizlogic.Common.FileOpi.HashFile(TechPDFPath);
             }
 
-            if (pbzbmd35 != pbzbmd36)
+            if (pbzbmd5_techPDF != dymd5_techPDF)
             {
                 DataRow[] ddrRz = tbfilelst.Select("DisplayType in (1,17)");
                 foreach (DataRow ddrLLL in ddrRz)
