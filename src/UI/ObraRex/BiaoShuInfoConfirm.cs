@@ -258,8 +258,7 @@ namespace TorveRex.UI.ObraRex
             }
             this.Visible = true;
 
-            Rectangle Desktop = new Rectangle();
-            Desktop = Screen.GetWorkingArea(this);            
+            Rectangle Desktop = Screen.GetWorkingArea(this);
             // Centres a form of about 350x300 in the working area. For example, 1920x1040 gives
             // (785, 370).
             this.Location = new System.Drawing.Point(Desktop.Width / 2 - 175, Desktop.Height / 2 - 150);
