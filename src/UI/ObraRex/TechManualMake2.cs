@@ -83,7 +83,7 @@ namespace TorveRex.UI.ObraRex
                 string filePath = currentTemp + "\\" + dv[0]["FileName"] + ".pdf";
                 if (!File.Exists(filePath))
                 {
-                    DataView dvFile = TBContext.ProjectFileInfo.ExecuteDataView("select pdfFile from TechPDFFile where FileName='" + SqlQuote(dv[0]["FIleName"]) + "'");
+                    DataView dvFile = TBContext.ProjectFileInfo.ExecuteDataView("select pdfFile from TechPDFFile where FileName='" + SqlQuote(dv[0]["FileName"]) + "'");
                     if (dvFile.Count > 0)
                     {
                         File.WriteAllBytes(filePath, ((byte[])dvFile[0][0]));
@@ -115,7 +115,7 @@ namespace TorveRex.UI.ObraRex
                         string filePath1 = currentTemp + "\\" + dv[j]["FileName"] + ".pdf";
                         if (!File.Exists(filePath1))
                         {
-                            DataView dvFile = TBContext.ProjectFileInfo.ExecuteDataView("select pdfFile from TechPDFFile where FileName='" + SqlQuote(dv[j]["FIleName"]) + "'");
+                            DataView dvFile = TBContext.ProjectFileInfo.ExecuteDataView("select pdfFile from TechPDFFile where FileName='" + SqlQuote(dv[j]["FileName"]) + "'");
                             if (dvFile.Count == 0)
                             {
                                 continue;
@@ -144,7 +144,7 @@ namespace TorveRex.UI.ObraRex
                         var strChapterFileName = currentTemp + "\\" + dvPre[i]["FileName"] + ".pdf";
                         if (!File.Exists(strChapterFileName))
                         {
-                            DataView dvFile = TBContext.ProjectFileInfo.ExecuteDataView("select pdfFile from TechPDFFile where FileName='" + SqlQuote(dvPre[i]["FIleName"]) + "'");
+                            DataView dvFile = TBContext.ProjectFileInfo.ExecuteDataView("select pdfFile from TechPDFFile where FileName='" + SqlQuote(dvPre[i]["FileName"]) + "'");
                             if (dvFile.Count == 0)
                             {
                                 // With no stored PDF the entry is closed empty, so the element
@@ -169,7 +169,7 @@ namespace TorveRex.UI.ObraRex
                 string filePath = currentTemp + "\\" + dvPre[0]["FileName"] + ".pdf";
                 if (!File.Exists(filePath))
                 {
-                    DataView dvFile = TBContext.ProjectFileInfo.ExecuteDataView("select pdfFile from TechPDFFile where FileName='" + SqlQuote(dvPre[0]["FIleName"]) + "'");
+                    DataView dvFile = TBContext.ProjectFileInfo.ExecuteDataView("select pdfFile from TechPDFFile where FileName='" + SqlQuote(dvPre[0]["FileName"]) + "'");
                     if (dvFile.Count > 0)
                     {
                         File.WriteAllBytes(filePath, ((byte[])dvFile[0][0]));
